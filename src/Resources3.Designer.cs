@@ -16,4 +16,180 @@ internal sealed partial class Resources3 {
     [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
     internal Resources3() {
     }
+    
+    /// <summary>
+    ///   Returns the cached ResourceManager instance used by this class.
+    /// </summary>
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal static global::System.Resources.ResourceManager ResourceManager {
+        get {
+            if (object.ReferenceEquals(resourceMan, null)) {
+                global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("InstantTextFinder.Resources3", typeof(Resources3).Assembly);
+                resourceMan = temp;
+            }
+            return resourceMan;
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to Licensed to {0} ({1}), {2} users..
+    /// </summary>
+    internal static string AboutLicensedTo_Format {
+        get {
+            return ResourceManager.GetString("AboutLicensedTo_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to Trial version: {0} days left..
+    /// </summary>
+    internal static string AboutTrialDaysLeft_Format {
+        get {
+            return ResourceManager.GetString("AboutTrialDaysLeft_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to Version {0}.
+    /// </summary>
+    internal static string AboutVersion_Format {
+        get {
+            return ResourceManager.GetString("AboutVersion_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to Cannot create the folder {0}..
+    /// </summary>
+    internal static string CannotCreateFolder_Format {
+        get {
+            return ResourceManager.GetString("CannotCreateFolder_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to File changed.
+    /// </summary>
+    internal static string FileModificationNotification {
+        get {
+            return ResourceManager.GetString("FileModificationNotification", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to The extensions to skip are not valid: separate them with ';'....
+    /// </summary>
+    internal static string InvalidSkipFileExtensions {
+        get {
+            return ResourceManager.GetString("InvalidSkipFileExtensions", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to - Licensed to {0}.
+    /// </summary>
+    internal static string LicensedTo_Format {
+        get {
+            return ResourceManager.GetString("LicensedTo_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to - Trial, activation key {0}.
+    /// </summary>
+    internal static string LicenseKey_Format {
+        get {
+            return ResourceManager.GetString("LicenseKey_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to Enter the largest file size to index as a whole number of KB....
+    /// </summary>
+    internal static string MaxFileSizeToIndexErrorMessage {
+        get {
+            return ResourceManager.GetString("MaxFileSizeToIndexErrorMessage", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to Reload them?.
+    /// </summary>
+    internal static string MonitorOpenedFileChangeMsgFooter {
+        get {
+            return ResourceManager.GetString("MonitorOpenedFileChangeMsgFooter", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to These open files were changed outside the program:.
+    /// </summary>
+    internal static string MonitorOpenedFileChangeMsgHeader {
+        get {
+            return ResourceManager.GetString("MonitorOpenedFileChangeMsgHeader", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to '*' would skip every file: list the extensions to skip..
+    /// </summary>
+    internal static string NoSkipExtensionsFilePath {
+        get {
+            return ResourceManager.GetString("NoSkipExtensionsFilePath", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to {0} days are left in your trial. To go on using the program ....
+    /// </summary>
+    internal static string TrialDaysLeft_Format {
+        get {
+            return ResourceManager.GetString("TrialDaysLeft_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to The trial has ended..
+    /// </summary>
+    internal static string TrialExpired {
+        get {
+            return ResourceManager.GetString("TrialExpired", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to The trial period is over, or the installation date is not va....
+    /// </summary>
+    internal static string TrialExpiredMessage {
+        get {
+            return ResourceManager.GetString("TrialExpiredMessage", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to You are using a trial version of {0}..
+    /// </summary>
+    internal static string TrialStatus_Format {
+        get {
+            return ResourceManager.GetString("TrialStatus_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to {0} {1} - Trial.
+    /// </summary>
+    internal static string TrialWindowTitle_Format {
+        get {
+            return ResourceManager.GetString("TrialWindowTitle_Format", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to An unexpected error occurred in {0} ({1})..
+    /// </summary>
+    internal static string UnexpectedErrorFormat {
+        get {
+            return ResourceManager.GetString("UnexpectedErrorFormat", resourceCulture);
+        }
+    }
 }

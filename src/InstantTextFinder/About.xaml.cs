@@ -15,16 +15,16 @@ namespace InstantTextFinder
     private void OnLoad(object sender, RoutedEventArgs e)
     {
        var sb = new System.Text.StringBuilder();
-       sb.AppendFormat(Resources3.be(), AppInfo.GetVersionString(), System.Windows.Forms.Application.CompanyName);
+       sb.AppendFormat(Resources3.AboutVersion_Format, AppInfo.GetVersionString(), System.Windows.Forms.Application.CompanyName);
        sb.AppendLine();
        sb.AppendLine();
        if (string.IsNullOrEmpty(MainWindow.License.LicensedTo))
        {
-         sb.AppendFormat(Resources3.qf(), MainWindow.License.kt());
+         sb.AppendFormat(Resources3.AboutTrialDaysLeft_Format, MainWindow.License.GetRemainingTrialDays());
        }
        else
        {
-         sb.AppendFormat(Resources3.bf(), MainWindow.License.LicensedTo, MainWindow.License.EmailAddress, MainWindow.License.MaxUser);
+         sb.AppendFormat(Resources3.AboutLicensedTo_Format, MainWindow.License.LicensedTo, MainWindow.License.EmailAddress, MainWindow.License.MaxUser);
         registerButton.Visibility = System.Windows.Visibility.Hidden;
         purchaseButton.Visibility = System.Windows.Visibility.Hidden;
        }

@@ -30,7 +30,7 @@ namespace InstantTextFinder
             int num;
             if (!int.TryParse(MaxSizeBox.Text, out num) || num <= 0)
             {
-                AppInfo.ShowMessage(Resources3.MaxFileSizeToIndexErrorMessage(), MessageBoxImage.Error, MessageBoxButton.OK);
+                AppInfo.ShowMessage(Resources3.MaxFileSizeToIndexErrorMessage, MessageBoxImage.Error, MessageBoxButton.OK);
                 return;
             }
 
@@ -43,12 +43,12 @@ namespace InstantTextFinder
                 bool isValid = SearchHelpers.ParseExtensionFilter(skipFileExtensionList, out skipExtensions_from_user);
                 if (!isValid)
                 {
-                    AppInfo.ShowMessage(Resources3.InvalidSkipFileExtensions(), MessageBoxImage.Error, MessageBoxButton.OK);
+                    AppInfo.ShowMessage(Resources3.InvalidSkipFileExtensions, MessageBoxImage.Error, MessageBoxButton.OK);
                     return;
                 }
                 if (skipExtensions_from_user == null)
                 {
-                    AppInfo.ShowMessage(Resources3.NoSkipExtensionsFilePath(), MessageBoxImage.Error, MessageBoxButton.OK);
+                    AppInfo.ShowMessage(Resources3.NoSkipExtensionsFilePath, MessageBoxImage.Error, MessageBoxButton.OK);
                     return;
                 }
                 skipExtensions = string.Join(StringResources.SkipExtensionsSeparator, skipExtensions_from_user);

@@ -17,19 +17,19 @@ namespace InstantTextFinder
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            Title = string.Format(Resources3.cv(), AppInfo.GetProductName(), AppInfo.GetVersionString());
+            Title = string.Format(Resources3.TrialWindowTitle_Format, AppInfo.GetProductName(), AppInfo.GetVersionString());
 
             string message;
-            if (MainWindow.License.kt() >= 0)
+            if (MainWindow.License.GetRemainingTrialDays() >= 0)
             {
-                StatusLabel.Content = string.Format(Resources3.cs(), AppInfo.GetProductName());
-                message = string.Format(Resources3.cu(), MainWindow.License.kt());
+                StatusLabel.Content = string.Format(Resources3.TrialStatus_Format, AppInfo.GetProductName());
+                message = string.Format(Resources3.TrialDaysLeft_Format, MainWindow.License.GetRemainingTrialDays());
             }
             else
             {
-                StatusLabel.Content = Resources3.cr();
-                message = Resources3.ct();
-                CloseButton.Content = Resources2.hi(-1558133709);
+                StatusLabel.Content = Resources3.TrialExpired;
+                message = Resources3.TrialExpiredMessage;
+                CloseButton.Content = Resources2.GetString(-1558133709);
             }
 
             TextBlock messageBlock = new TextBlock();
@@ -40,7 +40,7 @@ namespace InstantTextFinder
 
         private void btnStore_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(new ProcessStartInfo(Resources2.hi(-1558133697)));
+            Process.Start(new ProcessStartInfo(Resources2.GetString(-1558133697)));
             e.Handled = true;
         }
 
@@ -51,7 +51,7 @@ namespace InstantTextFinder
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            if (MainWindow.License.kt() < 0)
+            if (MainWindow.License.GetRemainingTrialDays() < 0)
             {
                 Application.Current.Shutdown();
             }

@@ -42,6 +42,10 @@ internal sealed partial class SearchItem {
 	public SearchItem(){
 		SetWatchPath(null);
 	}
+
+	internal void SetWatchPath(string value){
+		_watchPath=value;
+	}
 }
 
 /// <summary>
@@ -49,6 +53,15 @@ internal sealed partial class SearchItem {
 /// </summary>
 internal sealed partial class EditorNavigation {
 	public EditorNavigation() {
+	}
+
+	/// <summary>
+	/// LoadMode: where ScrollToLine puts the line
+	/// </summary>
+	internal enum LoadMode {
+		Top,
+		Center,
+		FocusOnMatch
 	}
 
 	/// <summary>
@@ -68,7 +81,7 @@ internal sealed partial class EditorNavigation {
 			if(mode==LoadMode.Top){
 				offset=position.Y;
 			}
-			if(mode==LoadMode.Center){
+			if(mode==LoadMode.Center || mode==LoadMode.FocusOnMatch){
 				offset=position.Y-editor.ActualHeight/2d;
 			}
 			editor.ScrollToVerticalOffset(Math.Max(0d,offset));
@@ -85,6 +98,22 @@ internal sealed partial class EditorNavigation {
 		internal SearchTerm(string text,int lineNumber){
 			SetText(text);
 			SetLineNumber(lineNumber);
+		}
+
+		internal string GetText(){
+			return text;
+		}
+
+		internal void SetText(string value){
+			text=value;
+		}
+
+		internal int GetLineNumber(){
+			return lineNumber;
+		}
+
+		internal void SetLineNumber(int value){
+			lineNumber=value;
 		}
 	}
 
@@ -108,8 +137,23 @@ internal sealed partial class EditorNavigation {
 		internal static readonly Color ForegroundColor=Color.FromRgb(0,0,0);
 		internal static readonly Color MismatchColor=Color.FromRgb(255,102,102);
 
+		internal Color GetHighlightColor(){
+			return highlightColor;
+		}
+
+		internal void SetHighlightColor(Color value){
+			highlightColor=value;
+		}
+
+		/// <summary>
+		/// ColorizeRange: a background over the document range
+		/// </summary>
+		private void ColorizeRange(int start,int end,Color color){
+			ChangeLinePart(start,end,element=>element.TextRunProperties.SetBackgroundBrush(new SolidColorBrush(color)));
+		}
+
 		protected override void ColorizeLine(DocumentLine line){
-			if(InstantTextFinder.SearchControl.Settings.EvaluationMode){
+			if(InstantTextFinder.SearchControl.CurrentSetting.EvaluationMode){
 				return;
 			}
 			int lineOffset=line.Offset;

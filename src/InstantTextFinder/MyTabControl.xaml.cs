@@ -9,7 +9,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using ICSharpCode.AvalonEdit;
-using ICSharpCode.AvalonEdit.Highlighting;
 using System.Windows.Threading;
 
 namespace InstantTextFinder
@@ -75,7 +74,7 @@ namespace InstantTextFinder
 								{
 									// create message
 									StringBuilder builder = new StringBuilder();
-									builder.AppendLine(Resources3.MonitorOpenedFileChangeMsgHeader());
+									builder.AppendLine(Resources3.MonitorOpenedFileChangeMsgHeader);
 									builder.AppendLine();
 
 									foreach (var fullpath in changedFiles_fullPath_openedTabList.Keys)
@@ -84,9 +83,9 @@ namespace InstantTextFinder
 									}
 
 									builder.AppendLine();
-									builder.AppendLine(Resources3.MonitorOpenedFileChangeMsgFooter());
+									builder.AppendLine(Resources3.MonitorOpenedFileChangeMsgFooter);
 
-									MessageBoxResult btn = MessageBox.Show(builder.ToString(), Resources3.FileModificationNotification(), 
+									MessageBoxResult btn = MessageBox.Show(builder.ToString(), Resources3.FileModificationNotification, 
 										MessageBoxButton.YesNo, 
 										System.Windows.MessageBoxImage.Question,
 										System.Windows.MessageBoxResult.Yes);
@@ -142,6 +141,26 @@ namespace InstantTextFinder
             {
                 this.SetFileInfo(a_fileInfo);
                 this.SetSearchOptions(a_searchOptions);
+            }
+
+            internal FileInfo GetFileInfo()
+            {
+                return this._fileInfo;
+            }
+
+            private void SetFileInfo(FileInfo value)
+            {
+                this._fileInfo = value;
+            }
+
+            internal SearchOptions GetSearchOptions()
+            {
+                return this._searchOptions;
+            }
+
+            private void SetSearchOptions(SearchOptions value)
+            {
+                this._searchOptions = value;
             }
 
             public override bool Equals(object obj)

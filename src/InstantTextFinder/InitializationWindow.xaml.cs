@@ -125,6 +125,8 @@ namespace InstantTextFinder
                     }
 
                     _finishedLoading = true;
+                    _allowClose = true;
+                    Close();
                 }));
         }
 
@@ -140,9 +142,9 @@ namespace InstantTextFinder
             // run search initialization on a different thread so that we will not block UI thread
             // and this window can show progress
             SearchEngine.StartBatchSearch(GetPendingFiles(),
-                new ReadyCheck(IsLoadComplete),
+                new ReadyCheck(ShowErrors),
                 new ListSource(SetPendingFiles),
-                new DateSource(SetLastChecked));
+                new DateSource(ShowStatus));
         }
 
         private void OnWindowClosing(object sender, CancelEventArgs e)

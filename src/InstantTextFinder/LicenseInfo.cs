@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Xml.Serialization;
 
 namespace InstantTextFinder
 {
@@ -35,6 +37,39 @@ namespace InstantTextFinder
 				return -1;
 			}
 			return daysLeft;
+		}
+
+		/// <summary>
+		/// the install's activation key
+		/// </summary>
+		internal string GetActivationKey()
+		{
+			return this.HashSet;
+		}
+
+		/// <summary>
+		/// creates the trial licence file: installed now, with a new activation key
+		/// </summary>
+		internal static void CreateTrialFile(string path)
+		{
+			LicenseInfo license = new LicenseInfo();
+			license.InstalledDate = DateTime.Now;
+			license.HashSet = Guid.NewGuid().ToString("N").ToUpperInvariant();
+			using (FileStream stream = File.Create(path))
+			{
+				new XmlSerializer(typeof(LicenseInfo)).Serialize(stream, license);
+			}
+		}
+
+		/// <summary>
+		/// loads the licence file
+		/// </summary>
+		internal static LicenseInfo Load(string path)
+		{
+			using (FileStream stream = File.OpenRead(path))
+			{
+				return (LicenseInfo)new XmlSerializer(typeof(LicenseInfo)).Deserialize(stream);
+			}
 		}
 	}
 }

@@ -13,11 +13,11 @@ namespace InstantTextFinder
 			Application.Current.MainWindow = this;
 			Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
 			MainWindow.Instance = this;
-			if (!File.Exists(SearchControl.ov))
+			if (!File.Exists(MainWindow.LicenseFilePath))
 			{
-				f.ql(MainWindow.LicenseFilePath);
+				LicenseInfo.CreateTrialFile(MainWindow.LicenseFilePath);
 			}
-			MainWindow.License = f.dm(MainWindow.LicenseFilePath);
+			MainWindow.License = LicenseInfo.Load(MainWindow.LicenseFilePath);
 			if (string.IsNullOrEmpty(MainWindow.License.LicensedTo))
 			{
 				new TrialWindow().ShowDialog();
@@ -27,7 +27,7 @@ namespace InstantTextFinder
 
 		internal static MainWindow Instance = null;
 
-		public static readonly string LicenseFilePath = Path.Combine(AppInfo.GetAppDataFolder(), Resources2.hi(-1558130635));
+		public static readonly string LicenseFilePath = Path.Combine(AppInfo.GetAppDataFolder(), Resources2.GetString(-1558130635));
 
 		private void Window_Closing(object sender, CancelEventArgs e)
 		{
@@ -37,7 +37,7 @@ namespace InstantTextFinder
 				e.Cancel = true;
 				return;
 			}
-			this.Search.pl();
+			this.Search.SaveSettings();
 		}
 
 		private void Preferences_Click(object sender, RoutedEventArgs e)

@@ -126,7 +126,6 @@ namespace InstantTextFinder
 
                     _finishedLoading = true;
                     _allowClose = true;
-                    Close();
                 }));
         }
 

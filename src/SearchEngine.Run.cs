@@ -103,13 +103,21 @@ internal static partial class SearchEngine {
 	}
 
 	/// <summary>
+	/// GetTerms: the distinct lower-case TokenRegex terms of a text, as indexed and as searched for
+	/// </summary>
+	private static HashSet<string> GetTerms(string text){
+		var terms=new HashSet<string>(StringComparer.Ordinal);
+		foreach(Match match in TokenRegex.Matches(text)){
+			terms.Add(match.Value.ToLowerInvariant());
+		}
+		return terms;
+	}
+
+	/// <summary>
 	/// IndexFile: stores the file and its distinct lower-case terms
 	/// </summary>
 	private static void IndexFile(SQLiteConnection connection,FileInfo file){
-		var terms=new HashSet<string>(StringComparer.Ordinal);
-		foreach(Match match in TokenRegex.Matches(File.ReadAllText(file.FullName))){
-			terms.Add(match.Value.ToLowerInvariant());
-		}
+		HashSet<string> terms=GetTerms(File.ReadAllText(file.FullName));
 		using(var command=new SQLiteCommand(connection)){
 			command.CommandText="INSERT INTO files (path, modified) VALUES (@path, @modified); SELECT last_insert_rowid()";
 			command.Parameters.AddWithValue("@path",file.FullName);
@@ -133,13 +141,12 @@ internal static partial class SearchEngine {
 		var candidates=new HashSet<string>(StringComparer.Ordinal);
 		using(var command=new SQLiteCommand(connection)){
 			var sql=new StringBuilder("SELECT path FROM files");
-			var tokens=new HashSet<string>(StringComparer.Ordinal);
-			foreach(Match match in TokenRegex.Matches(searchText)){
-				if(tokens.Add(match.Value.ToLowerInvariant())){
-					sql.Append(tokens.Count==1?" WHERE ":" AND ");
-					sql.Append("EXISTS (SELECT 1 FROM terms WHERE file_id=files.id AND instr(term, @t"+tokens.Count+")>0)");
-					command.Parameters.AddWithValue("@t"+tokens.Count,match.Value.ToLowerInvariant());
-				}
+			int number=0;
+			foreach(string token in GetTerms(searchText)){
+				number++;
+				sql.Append(number==1?" WHERE ":" AND ");
+				sql.Append("EXISTS (SELECT 1 FROM terms WHERE file_id=files.id AND instr(term, @t"+number+")>0)");
+				command.Parameters.AddWithValue("@t"+number,token);
 			}
 			command.CommandText=sql.ToString();
 			foreach(DataRow row in SearchHelpers.QueryTable(command).Rows){

@@ -31,7 +31,7 @@ internal static partial class SearchEngine {
 	/// IsIndexable: not a skipped extension, not above the size limit
 	/// </summary>
 	private static bool IsIndexable(FileInfo file){
-		return !Exclusions.Contains(file.Extension) && file.Length<=ItemCount*1024L;
+		return !Exclusions.Contains(file.Extension) && file.Length<=MaxFileSizeToIndexInKB*1024L;
 	}
 
 	/// <summary>

@@ -16,9 +16,9 @@ internal static partial class SearchEngine {
 	private static event DateSource ProgressChanged;
 
 	/// <summary>
-	/// ItemCount
+	/// the largest file to index, in KB
 	/// </summary>
-	internal static int ItemCount;
+	internal static int MaxFileSizeToIndexInKB;
 
 	/// <summary>
 	/// ErrorCount

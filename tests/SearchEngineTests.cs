@@ -16,7 +16,7 @@ public sealed class SearchEngineTests : IDisposable {
 	public SearchEngineTests(){
 		Directory.CreateDirectory(folder);
 		SearchEngine.DatabasePath=Path.Combine(folder,"index.sqlite");
-		SearchEngine.ItemCount=1024;
+		SearchEngine.MaxFileSizeToIndexInKB=1024;
 		SearchEngine.SetExclusions(string.Empty);
 	}
 
@@ -102,7 +102,7 @@ public sealed class SearchEngineTests : IDisposable {
 		Write("b.log","needle");
 		Write("big.txt","needle"+new string(' ',2048));
 		SearchEngine.SetExclusions("*.log");
-		SearchEngine.ItemCount=1;
+		SearchEngine.MaxFileSizeToIndexInKB=1;
 		Assert.Equal("a.txt:1",Hits(Search("needle")));
 	}
 

@@ -60,7 +60,7 @@ namespace InstantTextFinder
 			if (setting.MaxFileSizeToIndexInKB != num)
 			{
 				setting.MaxFileSizeToIndexInKB = num;
-				SearchEngine.ItemCount = setting.MaxFileSizeToIndexInKB;
+				SearchEngine.MaxFileSizeToIndexInKB = setting.MaxFileSizeToIndexInKB;
 			}
             
             if (!IsContentsSame(setting.SkipExtensions, skipFileExtensionList))

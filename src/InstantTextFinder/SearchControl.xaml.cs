@@ -30,7 +30,7 @@ namespace InstantTextFinder
         private static Settings LoadSettings()
         {
             Settings setting = Settings.Load(SettingsFilePath);
-            SearchEngine.ItemCount = setting.MaxFileSizeToIndexInKB;
+            SearchEngine.MaxFileSizeToIndexInKB = setting.MaxFileSizeToIndexInKB;
             SearchEngine.SetExclusions(setting.SkipExtensions);
             return setting;
         }

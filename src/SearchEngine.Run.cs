@@ -198,18 +198,18 @@ internal static partial class SearchEngine {
 			Stopwatch step=Stopwatch.StartNew();
 			try{
 				report.SetErrors(ValidateSearchTerms(Options));
-				report.SetStepTime1(step.Elapsed);
+				report.SetValidateTime(step.Elapsed);
 				if(report.GetErrors().Count==0){
 					Regex regex=Options.GetUseRegex()?new Regex(Options.GetSearchText(),Options.GetMatchCase()?RegexOptions.None:RegexOptions.IgnoreCase):null;
 					step.Restart();
 					List<string> files=ListFiles(Options);
-					report.SetStepTime2(step.Elapsed);
+					report.SetListTime(step.Elapsed);
 					HashSet<string> candidates=null;
 					lock(dbLock){
 						using(SQLiteConnection connection=OpenConnection()){
 							step.Restart();
 							Dictionary<string,long> indexed=LoadIndexedFiles(connection);
-							report.SetStepTime6(step.Elapsed);
+							report.SetReadIndexTime(step.Elapsed);
 							step.Restart();
 							var pending=new List<string>();
 							foreach(string path in files){
@@ -225,12 +225,12 @@ internal static partial class SearchEngine {
 								}
 							}
 							IndexFiles(connection,pending,errors);
-							report.SetStepTime3(step.Elapsed);
+							report.SetIndexTime(step.Elapsed);
 							step.Restart();
 							if(regex==null){
 								candidates=FindCandidates(connection,Options.GetSearchText());
 							}
-							report.SetStepTime4(step.Elapsed);
+							report.SetQueryTime(step.Elapsed);
 						}
 					}
 					step.Restart();
@@ -247,7 +247,7 @@ internal static partial class SearchEngine {
 							}
 						}
 					}
-					report.SetStepTime5(step.Elapsed);
+					report.SetScanTime(step.Elapsed);
 				}
 			}
 			catch(Exception exception){
@@ -257,7 +257,7 @@ internal static partial class SearchEngine {
 				foreach(var entry in errors){
 					report.GetFileErrors().Add(Tuple.Create(entry.Key,entry.Value));
 				}
-				report.SetStepTime7(total.Elapsed);
+				report.SetTotalTime(total.Elapsed);
 				SetBusy(false);
 			}
 			Callback(report);

@@ -24,13 +24,13 @@ internal static class SearchHelpers {
 	internal static string FormatTimings(SearchReport report){
 		string format=Resources2.GetString(-1558126782);
 		object[] values=new object[7];
-		values[0]=report.GetStepTime4().TotalMilliseconds;
-		values[1]=report.GetStepTime5().TotalMilliseconds;
-		values[2]=report.GetStepTime3().TotalMilliseconds;
-		values[3]=report.GetStepTime7().TotalMilliseconds;
-		values[4]=report.GetStepTime1().TotalMilliseconds;
-		values[5]=report.GetStepTime6().TotalMilliseconds;
-		values[6]=report.GetStepTime2().TotalMilliseconds;
+		values[0]=report.GetQueryTime().TotalMilliseconds;
+		values[1]=report.GetScanTime().TotalMilliseconds;
+		values[2]=report.GetIndexTime().TotalMilliseconds;
+		values[3]=report.GetTotalTime().TotalMilliseconds;
+		values[4]=report.GetValidateTime().TotalMilliseconds;
+		values[5]=report.GetReadIndexTime().TotalMilliseconds;
+		values[6]=report.GetListTime().TotalMilliseconds;
 		return string.Format(format,values);
 	}
 

@@ -9,13 +9,13 @@ internal sealed partial class SearchReport {
 	private IList<ValidationGroup> validationGroups;
 	private IList<Exception> errors;
 	private IList<Tuple<string,Exception>> fileErrors;
-	private TimeSpan stepTime1;
-	private TimeSpan stepTime2;
-	private TimeSpan stepTime3;
-	private TimeSpan stepTime4;
-	private TimeSpan stepTime5;
-	private TimeSpan stepTime6;
-	private TimeSpan stepTime7;
+	private TimeSpan validateTime;
+	private TimeSpan listTime;
+	private TimeSpan indexTime;
+	private TimeSpan queryTime;
+	private TimeSpan scanTime;
+	private TimeSpan readIndexTime;
+	private TimeSpan totalTime;
 	private Dictionary<string,SearchItem> itemMap;
 	private Dictionary<string,SearchItem> secondaryItemMap;
 
@@ -57,60 +57,60 @@ internal sealed partial class SearchReport {
 		fileErrors=value;
 	}
 
-	internal TimeSpan GetStepTime1(){
-		return stepTime1;
+	internal TimeSpan GetValidateTime(){
+		return validateTime;
 	}
 
-	internal void SetStepTime1(TimeSpan value){
-		stepTime1=value;
+	internal void SetValidateTime(TimeSpan value){
+		validateTime=value;
 	}
 
-	internal TimeSpan GetStepTime2(){
-		return stepTime2;
+	internal TimeSpan GetListTime(){
+		return listTime;
 	}
 
-	internal void SetStepTime2(TimeSpan value){
-		stepTime2=value;
+	internal void SetListTime(TimeSpan value){
+		listTime=value;
 	}
 
-	internal TimeSpan GetStepTime3(){
-		return stepTime3;
+	internal TimeSpan GetIndexTime(){
+		return indexTime;
 	}
 
-	internal void SetStepTime3(TimeSpan value){
-		stepTime3=value;
+	internal void SetIndexTime(TimeSpan value){
+		indexTime=value;
 	}
 
-	internal TimeSpan GetStepTime4(){
-		return stepTime4;
+	internal TimeSpan GetQueryTime(){
+		return queryTime;
 	}
 
-	internal void SetStepTime4(TimeSpan value){
-		stepTime4=value;
+	internal void SetQueryTime(TimeSpan value){
+		queryTime=value;
 	}
 
-	internal TimeSpan GetStepTime5(){
-		return stepTime5;
+	internal TimeSpan GetScanTime(){
+		return scanTime;
 	}
 
-	internal void SetStepTime5(TimeSpan value){
-		stepTime5=value;
+	internal void SetScanTime(TimeSpan value){
+		scanTime=value;
 	}
 
-	internal TimeSpan GetStepTime6(){
-		return stepTime6;
+	internal TimeSpan GetReadIndexTime(){
+		return readIndexTime;
 	}
 
-	internal void SetStepTime6(TimeSpan value){
-		stepTime6=value;
+	internal void SetReadIndexTime(TimeSpan value){
+		readIndexTime=value;
 	}
 
-	internal TimeSpan GetStepTime7(){
-		return stepTime7;
+	internal TimeSpan GetTotalTime(){
+		return totalTime;
 	}
 
-	internal void SetStepTime7(TimeSpan value){
-		stepTime7=value;
+	internal void SetTotalTime(TimeSpan value){
+		totalTime=value;
 	}
 
 	/// <summary>

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// progress of a run: message, value1 (percent), value2 (count)
+/// progress of a run: message, percent done, files indexed
 /// </summary>
-internal delegate void DateSource(string message,int value1,int value2);
+internal delegate void DateSource(string message,int progressPercentage,int numFilesIndexed);
 
 /// <summary>
 /// end of a run, with the files that failed

@@ -286,7 +286,7 @@ internal static partial class SearchEngine {
 								}
 							}
 						}
-						Filters(Files);
+						FilesFound(Files);
 						IndexFiles(connection,Files,errors);
 					}
 				}

@@ -152,11 +152,11 @@ internal static partial class SearchEngine {
 	/// <summary>
 	/// StartBatchSearch
 	/// </summary>
-	internal static void StartBatchSearch(List<string> files,ReadyCheck readyCheck,ListSource filters,DateSource progress){
+	internal static void StartBatchSearch(List<string> files,ReadyCheck readyCheck,ListSource filesFound,DateSource progress){
 		Thread thread;
 		BatchStartInfo info=new BatchStartInfo();
 		info.Files=files;
-		info.Filters=filters;
+		info.FilesFound=filesFound;
 		info.Progress=progress;
 		ProgressChanged=info.Progress;
 		ResultHandler=readyCheck;
@@ -196,9 +196,9 @@ internal static partial class SearchEngine {
 	/// <summary>
 	/// RaiseProgress
 	/// </summary>
-	internal static void RaiseProgress(string message,int value1,int value2){
+	internal static void RaiseProgress(string message,int progressPercentage,int numFilesIndexed){
 		if(ProgressChanged!=null){
-			ProgressChanged(message,value1,value2);
+			ProgressChanged(message,progressPercentage,numFilesIndexed);
 		}
 	}
 
@@ -215,7 +215,7 @@ internal static partial class SearchEngine {
 	/// </summary>
 	private sealed partial class BatchStartInfo {
 		public List<string> Files;
-		public ListSource Filters;
+		public ListSource FilesFound;
 		public DateSource Progress;
 	}
 }

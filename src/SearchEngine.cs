@@ -153,15 +153,13 @@ internal static partial class SearchEngine {
 	/// StartBatchSearch
 	/// </summary>
 	internal static void StartBatchSearch(List<string> files,ReadyCheck readyCheck,ListSource filesFound,DateSource progress){
-		Thread thread;
 		BatchStartInfo info=new BatchStartInfo();
 		info.Files=files;
 		info.FilesFound=filesFound;
 		info.Progress=progress;
 		ProgressChanged=info.Progress;
 		ResultHandler=readyCheck;
-		thread=new Thread(info.Run);
-		thread.Start();
+		new Thread(info.Run).Start();
 	}
 
 	/// <summary>

@@ -133,8 +133,8 @@ internal sealed partial class EditorNavigation {
 			SetHighlightColor(HighlightColor);
 		}
 
-		internal static readonly Color HighlightColor=Color.FromRgb(255,255,0);
-		internal static readonly Color ForegroundColor=Color.FromRgb(0,0,0);
+		internal static readonly Color HighlightColor=Colors.Yellow;
+		internal static readonly Color ForegroundColor=Colors.Black;
 		internal static readonly Color MismatchColor=Color.FromRgb(255,102,102);
 
 		internal Color GetHighlightColor(){
@@ -163,7 +163,7 @@ internal sealed partial class EditorNavigation {
 				return;
 			}
 			if(terms!=null && terms[line.LineNumber-1].GetLineNumber()==-1){
-				ColorizeRange(line.Offset,line.Offset+line.Length,Color.FromRgb(224,255,255));
+				ColorizeRange(line.Offset,line.Offset+line.Length,Colors.LightCyan);
 				return;
 			}
 			foreach(int position in SearchHelpers.FindMatchPositions(text,options.GetSearchText(),options.GetMatchCase(),options.GetWholeWord())){

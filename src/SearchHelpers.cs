@@ -168,7 +168,7 @@ internal static class SearchHelpers {
 	/// QueryScalarInt
 	/// </summary>
 	internal static int QueryScalarInt(SQLiteCommand command){
-		int result=-32768;
+		int result=short.MinValue;
 		try{
 			result=(int)(long)command.ExecuteScalar();
 		}

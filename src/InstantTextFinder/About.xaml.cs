@@ -31,7 +31,7 @@ namespace InstantTextFinder
        var textBlock = new TextBlock();
        textBlock.Text = sb.ToString();
        textBlock.TextWrapping = System.Windows.TextWrapping.Wrap;
-       infoLabel.Content = (object) textBlock;
+       infoLabel.Content = textBlock;
     }
 
     private void OnEmailClick(object sender, RoutedEventArgs e)
@@ -46,7 +46,7 @@ namespace InstantTextFinder
       registerWindow.ShowDialog();
     }
 
-    private void Onincterms(object sender, RoutedEventArgs e)
+    private void OnPurchaseClick(object sender, RoutedEventArgs e)
     {
       Process.Start(new ProcessStartInfo("http://www.vendor.example"));
       e.Handled = true;

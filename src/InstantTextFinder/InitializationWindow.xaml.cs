@@ -23,7 +23,7 @@ namespace InstantTextFinder
 		/// </summary>
 		volatile bool _finishedLoading = false;
 
-        List<string> _filesFoundDuringInitializting;
+        List<string> _filesFoundDuringInitializing;
         DateTime _lastIndexTimestamp;
         #endregion variables
 
@@ -42,7 +42,7 @@ namespace InstantTextFinder
         /// <returns></returns>
         internal List<string> GetPendingFiles()
         {
-            return _filesFoundDuringInitializting;
+            return _filesFoundDuringInitializing;
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace InstantTextFinder
         /// <param name="files"></param>
         internal void SetPendingFiles(List<string> files)
         {
-            this._filesFoundDuringInitializting = files;
+            this._filesFoundDuringInitializing = files;
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace InstantTextFinder
 
 								lock (_openedTabDicLock)
 								{									
-									foreach (var entry in s_fullPathAttribute_openedTabData)
+									foreach (var entry in s_openedTabData)
 									{
 										try
 										{
@@ -176,7 +176,7 @@ namespace InstantTextFinder
         }
 		#endregion helper class
 
-		private static Dictionary<DocumentKey, DocumentTab> s_fullPathAttribute_openedTabData = new Dictionary<DocumentKey, DocumentTab>();
+		private static Dictionary<DocumentKey, DocumentTab> s_openedTabData = new Dictionary<DocumentKey, DocumentTab>();
 
         public MyTabControl()
         {
@@ -218,7 +218,7 @@ namespace InstantTextFinder
 				// remove from dictionary
 				if (this._mode == TabMode.PreviewMode)
 				{
-					this.RemoveItemToOpenedTabData(this.rClickedTab);
+					this.RemoveItemFromOpenedTabData(this.rClickedTab);
 				}	
 
 				// separate UI and data model
@@ -244,7 +244,7 @@ namespace InstantTextFinder
 						// remove from dictionary
 						if (this._mode == TabMode.PreviewMode)
 						{
-							this.RemoveItemToOpenedTabData(tab);
+							this.RemoveItemFromOpenedTabData(tab);
 						}	
 						
 						// otherwise, error of collection modified (enumeration operation r might not execute) occurs.
@@ -277,29 +277,29 @@ namespace InstantTextFinder
 
         private void AddWellknownContextMenu(ContextMenu contextMenu)
         {
-            MenuItem sc2 = new MenuItem();
-            sc2.Header = StringResources.RemoveContextMenuItemHeader;
-            sc2.Click += OnCloseTabClick;
-            contextMenu.Items.Add(sc2);
+            MenuItem menuItem = new MenuItem();
+            menuItem.Header = StringResources.RemoveContextMenuItemHeader;
+            menuItem.Click += OnCloseTabClick;
+            contextMenu.Items.Add(menuItem);
 
-            sc2 = new MenuItem();
-            sc2.Header = StringResources.RemoveAllTabsContextMenuHeader;
-            sc2.Click += OnCloseOtherTabsClick;
-            contextMenu.Items.Add(sc2);
+            menuItem = new MenuItem();
+            menuItem.Header = StringResources.RemoveAllTabsContextMenuHeader;
+            menuItem.Click += OnCloseOtherTabsClick;
+            contextMenu.Items.Add(menuItem);
         }
 
         /// <summary>
         /// UI operation for resulting tab
         /// </summary>
-        /// <param name="bundle"></param>
-        internal void AddResultTab(SearchReport bundle)
+        /// <param name="report"></param>
+        internal void AddResultTab(SearchReport report)
         {
             this._mode = TabMode.SearchResultMode;
 
             // name will be from the params
             // header of tab will be the content which can be revealed by clicking
             ResultControl control = new ResultControl();
-            control.DisplayResult(bundle);
+            control.DisplayResult(report);
 
             StackPanel stackPanel = new StackPanel();
 
@@ -307,7 +307,7 @@ namespace InstantTextFinder
             AddWellknownContextMenu(stackPanel.ContextMenu);
 
             TextBlock label = new TextBlock();
-            label.Text = string.Format(StringResources.SearchResultTabFormat, bundle.GetSearchOptions().GetSearchText(), bundle.GetResultItemCount());
+            label.Text = string.Format(StringResources.SearchResultTabFormat, report.GetSearchOptions().GetSearchText(), report.GetResultItemCount());
             stackPanel.Children.Add(label);
 
             TabItem tab = new TabItem();
@@ -354,15 +354,15 @@ namespace InstantTextFinder
         {
             contextMenu.Items.Add(new Separator());
 
-            MenuItem sc2 = new MenuItem();
-            sc2.Header = StringResources.CopyPathContextMenuItemHeader;
-            sc2.Click += OnCopyPathToClipboard;
-            contextMenu.Items.Add(sc2);
+            MenuItem menuItem = new MenuItem();
+            menuItem.Header = StringResources.CopyPathContextMenuItemHeader;
+            menuItem.Click += OnCopyPathToClipboard;
+            contextMenu.Items.Add(menuItem);
 
-            sc2 = new MenuItem();
-            sc2.Header = StringResources.OpenContainingDirectoryContextMenuHeader;
-            sc2.Click += OnOpenContainingDir;
-            contextMenu.Items.Add(sc2);
+            menuItem = new MenuItem();
+            menuItem.Header = StringResources.OpenContainingDirectoryContextMenuHeader;
+            menuItem.Click += OnOpenContainingDir;
+            contextMenu.Items.Add(menuItem);
         }
 
         /// <summary>
@@ -375,12 +375,12 @@ namespace InstantTextFinder
         {
             this._mode = TabMode.PreviewMode;
 
-            DocumentTab incDecEntryExist;
+            DocumentTab openedTab;
             FileInfo fileInfo = new FileInfo(resultHit.GetTitle());
-            DocumentKey fsh = new DocumentKey(fileInfo, searchOptions);
+            DocumentKey key = new DocumentKey(fileInfo, searchOptions);
 			lock (_openedTabDicLock)
 			{
-				if (!s_fullPathAttribute_openedTabData.TryGetValue(fsh, out incDecEntryExist))
+				if (!s_openedTabData.TryGetValue(key, out openedTab))
 				{
 					PreviewTextControl preview = new PreviewTextControl();
 					preview.LoadFileMetaDataPreview(resultHit, searchOptions, lineNumberFirstHit, EditorNavigation.LoadMode.FocusOnMatch);
@@ -406,33 +406,33 @@ namespace InstantTextFinder
 					// add tab
 					this.Tabs.Items.Add(tab);
 
-					incDecEntryExist = new DocumentTab();
-					incDecEntryExist.Tab = tab;
-					incDecEntryExist.Editor = preview.textEditor;
-					incDecEntryExist.LastWriteUtc = fileInfo.LastWriteTimeUtc;
-					s_fullPathAttribute_openedTabData.Add(fsh, incDecEntryExist);
+					openedTab = new DocumentTab();
+					openedTab.Tab = tab;
+					openedTab.Editor = preview.textEditor;
+					openedTab.LastWriteUtc = fileInfo.LastWriteTimeUtc;
+					s_openedTabData.Add(key, openedTab);
 				}
 			}
 
-            EditorNavigation.ScrollToLine(lineNumberFirstHit, incDecEntryExist.Editor, EditorNavigation.LoadMode.FocusOnMatch);
+            EditorNavigation.ScrollToLine(lineNumberFirstHit, openedTab.Editor, EditorNavigation.LoadMode.FocusOnMatch);
 
             // focus on newly added
-            this.Tabs.SelectedItem = incDecEntryExist.Tab;
+            this.Tabs.SelectedItem = openedTab.Tab;
         }
 
         /// <summary>
         /// Remove item from tab
         /// </summary>
         /// <param name="tabItem"></param>
-        private void RemoveItemToOpenedTabData(TabItem tabItem)
+        private void RemoveItemFromOpenedTabData(TabItem tabItem)
         {
 			lock (_openedTabDicLock)
 			{
-				foreach (var entry in s_fullPathAttribute_openedTabData)
+				foreach (var entry in s_openedTabData)
 				{
 					if (entry.Value.Tab == tabItem)
 					{
-						s_fullPathAttribute_openedTabData.Remove(entry.Key);
+						s_openedTabData.Remove(entry.Key);
 						return;
 					}
 				}
@@ -450,7 +450,7 @@ namespace InstantTextFinder
 			{
 				lock (_openedTabDicLock)
 				{
-					foreach (var entry in s_fullPathAttribute_openedTabData)
+					foreach (var entry in s_openedTabData)
 					{
 						if (entry.Value.Tab == tabItem)
 						{
